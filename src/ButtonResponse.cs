@@ -40,5 +40,9 @@ public class ButtonResponse : MonoBehaviour
             // Needs an object named "Canvas" that holds a GUIManager in the current scene.
             GameObject.Find("Canvas").GetComponent<GUIManager>().Continue();
         }
+        else if (gameObject.name == "Reset")
+        {
+            GameManager.Reset();
+        }
     }
 }

@@ -28,6 +28,7 @@ public class Groups : MonoBehaviour
         if (!IsValidGridPos())
         {
             GameOver();
+            enabled = false;
         }
         // the speed of block increase through time
         fallSpeed = initSpeed + GUIManager.Score.Get() * speedIncrease / 100;
