@@ -36,8 +36,13 @@ public class GameTests
         }
     }
 
+    static string[] Lines => Host.Screen().Split(Environment.NewLine);
+
     // True when the screen shows this whole line.
-    static bool Shows(string line) => Host.Screen().Split(Environment.NewLine).Contains(line);
+    static bool Shows(string line) => Lines.Contains(line);
+
+    // What the screen shows for this name, as "name: value".
+    static string Shown(string name) => Lines.First(l => l.StartsWith(name + ": ")).Substring(name.Length + 2);
 
     static Groups Falling => Object.FindObjectsOfType<Groups>().Single(g => g.enabled);
 
@@ -182,8 +187,8 @@ public class GameTests
     {
         Do("GameStart");
         PlayToGameOver();
-        string score = Host.Screen().Split(Environment.NewLine).First(l => l.StartsWith("Canvas/Score: ")).Substring(14);
-        string time = Host.Screen().Split(Environment.NewLine).First(l => l.StartsWith("Canvas/Timer: ")).Substring(14);
+        string score = Shown("Canvas/Score");
+        string time = Shown("Canvas/Timer");
         Do("R", "1");
         Assert.False(Shows(GameOver));
         Assert.True(Shows("Canvas/Score: 0001"));
