@@ -36,6 +36,7 @@ namespace UnityEngine
             copy.transform.SetParent(parent);
             copy.transform.localPosition = original.transform.localPosition;
             copy.transform.angle = original.transform.angle;
+            // The transform is always the first component, and the copy has its own.
             foreach (Component c in original.components.Skip(1))
             {
                 copy.components.Add(c.CopyTo(copy));
