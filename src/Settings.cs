@@ -24,6 +24,7 @@ public class Settings : MonoBehaviour
         speedIncrease.onEndEdit.AddListener(InputSpeedIncrease);
         dropdown.value = nowDIff;
         dropdown.onValueChanged.AddListener(DifficultyChange);
+        DifficultyChange(nowDIff);
     }
     private void InputInitialSpeed(string s)
     {

@@ -235,17 +235,17 @@ public class GameTests
     public void SettingsKeepSpeedsInRangeAndDifficultiesSetAndLockThem()
     {
         Do("Settings");
-        Assert.True(Shows("InitialSpeed: 1") && Shows("SpeedIncrease: 0.5"));
-        Do("InitialSpeed=500", "SpeedIncrease=-3", "InitialSpeed=fast");
+        Assert.True(Shows("InitialSpeed: 1 (locked)") && Shows("SpeedIncrease: 0.5 (locked)"));
+        Do("Difficulty=Custom", "InitialSpeed=500", "SpeedIncrease=-3", "InitialSpeed=fast");
         Assert.True(Shows("InitialSpeed: 100") && Shows("SpeedIncrease: 0"));
-        Do("Difficulty=Hard");
+        Do("Difficulty=Hard", "BackToMenu", "Settings");
         Assert.True(Shows("InitialSpeed: 4 (locked)") && Shows("SpeedIncrease: 1 (locked)"));
         Do("Difficulty=Custom", "SpeedIncrease=20");
         Assert.True(Shows("InitialSpeed: 4") && Shows("SpeedIncrease: 10"));
         Do("Difficulty=3", "BackToMenu", "Settings");
-        Assert.True(Shows("Difficulty: Paradise") && Shows("InitialSpeed: 100") && Shows("SpeedIncrease: 10"));
+        Assert.True(Shows("Difficulty: Paradise") && Shows("InitialSpeed: 100 (locked)") && Shows("SpeedIncrease: 10 (locked)"));
         Do("Reset");
-        Assert.True(Shows("InitialSpeed: 1") && Shows("SpeedIncrease: 0.5"));
+        Assert.True(Shows("InitialSpeed: 1 (locked)") && Shows("SpeedIncrease: 0.5 (locked)"));
         Do("BackToMenu", "GameStart");
         Assert.Equal(1, Groups.fallSpeed);
     }
