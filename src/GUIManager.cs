@@ -61,7 +61,7 @@ public class GUIManager : MonoBehaviour
     {
         // Time is truncated to whole seconds; the difficulty index comes from the Settings
         // dropdown.
-        HighScore.Score.Add((int)Score.Get(), (int)time, Settings.nowDIff);
+        HighScore.Score.Add((int)Score.Get(), (int)time, Settings.nowDiff);
         gameOverUI.SetActive(true);
         isEnd = true;
     }

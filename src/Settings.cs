@@ -7,7 +7,7 @@ public class Settings : MonoBehaviour
     /// <summary>
     /// Static, so the dropdown shows the last choice when the scene is opened again.
     /// </summary>
-    static public int nowDIff;
+    static public int nowDiff;
     [SerializeField]
     private InputField initialSpeed;
     [SerializeField]
@@ -22,9 +22,9 @@ public class Settings : MonoBehaviour
         speedIncrease.text = GameManager.SpeedIncrease.Get().ToString();
         initialSpeed.onEndEdit.AddListener(InputInitialSpeed);
         speedIncrease.onEndEdit.AddListener(InputSpeedIncrease);
-        dropdown.value = nowDIff;
+        dropdown.value = nowDiff;
         dropdown.onValueChanged.AddListener(DifficultyChange);
-        DifficultyChange(nowDIff);
+        DifficultyChange(nowDiff);
     }
     private void InputInitialSpeed(string s)
     {
@@ -44,7 +44,7 @@ public class Settings : MonoBehaviour
     }
     private void DifficultyChange(int diff)
     {
-        nowDIff = diff;
+        nowDiff = diff;
         // The speed fields can only be edited for Custom; presets lock them.
         initialSpeed.interactable = false;
         speedIncrease.interactable = false;

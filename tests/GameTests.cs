@@ -19,7 +19,7 @@ public class GameTests
         GUIManager.Score.Set(0);
         GameManager.InitialSpeed.Reset();
         GameManager.SpeedIncrease.Reset();
-        Settings.nowDIff = 0;
+        Settings.nowDiff = 0;
         Array.Clear(Grid.grid);
         foreach (string records in new[] { "highScore", "timeUsage", "difficulty" })
         {
