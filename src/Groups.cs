@@ -10,9 +10,8 @@ public class Groups : MonoBehaviour
     private float speedIncrease = 0.1f;
     private float lastFall;
     // from the middle of the spawner
-    private float spx;
-    private float spy;
-    // Explicitly allow “gui.”stands for “GUIManager”.
+    private float spawnX;
+    private float spawnY;
     private GUIManager gui;
 
     // Start is called before the first frame update
@@ -22,8 +21,8 @@ public class Groups : MonoBehaviour
         initSpeed = GameManager.InitialSpeed.Get();
         speedIncrease = GameManager.SpeedIncrease.Get();
         Vector2 middle = Grid.RoundVector2(GameObject.Find("Spawner").transform.position);
-        spx = middle.x;
-        spy = middle.y;
+        spawnX = middle.x;
+        spawnY = middle.y;
         gui = GameObject.Find("Canvas").GetComponent<GUIManager>();
         if (!IsValidGridPos())
         {
@@ -117,7 +116,7 @@ public class Groups : MonoBehaviour
                 Grid.DeleteFullRows();
                 // If the spawn cell is still taken after clearing, the next block has no room, so
                 // the game ends.
-                if (Grid.grid[(int)spx, (int)spy] != null)
+                if (Grid.grid[(int)spawnX, (int)spawnY] != null)
                 {
                     GameOver();
                     enabled = false;
@@ -128,7 +127,7 @@ public class Groups : MonoBehaviour
                 // only the newly spawned block moves.
                 enabled = false;
             }
-            // when set the transform to update this must be set back to current 
+            // the next automatic fall is timed from now
             lastFall = Time.time;
         }
     }
@@ -154,7 +153,7 @@ public class Groups : MonoBehaviour
         return true;
     }
 
-    // apply the grid into mission
+    // write this block's cells into the grid
     void UpdateGrid()
     {
         // loop to find ourself and set it to null
