@@ -5,30 +5,30 @@ public class Spawner : MonoBehaviour
     public GameObject[] groups;
     // preview of the blocks
     private Transform next;
-    private GameObject nxt;
+    private GameObject nextBlock;
 
     // Start is called before the first frame update
     private void Start()
     {
         // The spawner needs a child named "Next" where the preview block waits.
-        next = transform.Find("Next").GetComponent<Transform>();
+        next = transform.Find("Next");
         // get a random group of the blocks
         int idx = Random.Range(0, groups.Length);
         // The first preview is created and then made active at once, so a block is falling from
         // the start.
-        nxt = Instantiate(groups[idx], next.position, Quaternion.identity);
+        nextBlock = Instantiate(groups[idx], next.position, Quaternion.identity);
         SpawnNext();
     }
 
     // to spawn the next block
     public void SpawnNext()
     {
-        nxt.transform.position = transform.position;
+        nextBlock.transform.position = transform.position;
         // The preview becomes the active block, and a new preview is created with Groups disabled
         // so it stays still.
-        nxt.GetComponent<Groups>().enabled = true;
+        nextBlock.GetComponent<Groups>().enabled = true;
         int idx = Random.Range(0, groups.Length);
-        nxt = Instantiate(groups[idx], next.position, Quaternion.identity);
-        nxt.GetComponent<Groups>().enabled = false;
+        nextBlock = Instantiate(groups[idx], next.position, Quaternion.identity);
+        nextBlock.GetComponent<Groups>().enabled = false;
     }
 }
