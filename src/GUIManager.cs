@@ -33,13 +33,13 @@ public class GUIManager : MonoBehaviour
     private GameObject gameOverUI;
     [SerializeField]
     private GameObject pauseUI;
-    // flag is game is over.
+    // flag if the game is over.
     bool isEnd;
-    // flag if is pause.
+    // flag if paused.
     public bool isPause;
-    // flag is pause start.
+    // time the pause started.
     private float pauseStart;
-    // flag is pause end.
+    // time the pause ended.
     private float pauseEnd;
     
     void Initialize()
@@ -111,10 +111,8 @@ public class GUIManager : MonoBehaviour
         // Example: 125 s shows as "02:05".
         int seconds = (int)(time % 60);
         int minutes = (int)(time / 60);
-        string strMinutes = string.Format("{0:00}:{1:00}", minutes, seconds);
-        timer.text = strMinutes;
+        timer.text = string.Format("{0:00}:{1:00}", minutes, seconds);
 
-        string strScore = string.Format("{0:0000}", Score.Get());
-        scorer.text = strScore;
+        scorer.text = string.Format("{0:0000}", Score.Get());
     }
 }
