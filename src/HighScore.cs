@@ -10,12 +10,12 @@ public class HighScore : MonoBehaviour
         /// These arrays are sized from totalNum; being a const, it is already set even though it is
         /// declared below.
         /// </summary>
-        static private Text[] scoreText = new Text[HighScore.Score.totalNum];
-        static private Text[] timeText = new Text[HighScore.Score.totalNum];
-        static private Text[] diffText = new Text[HighScore.Score.totalNum];
-        static private int[] highScore = new int[HighScore.Score.totalNum];
-        static private int[] timeUsage = new int[HighScore.Score.totalNum];
-        static private int[] difficulty = new int[HighScore.Score.totalNum];
+        static private Text[] scoreText = new Text[totalNum];
+        static private Text[] timeText = new Text[totalNum];
+        static private Text[] diffText = new Text[totalNum];
+        static private int[] highScore = new int[totalNum];
+        static private int[] timeUsage = new int[totalNum];
+        static private int[] difficulty = new int[totalNum];
         /// <summary>
         /// The order must match the Settings dropdown indices 0 to 4.
         /// </summary>
@@ -36,12 +36,10 @@ public class HighScore : MonoBehaviour
             // A score of 0 marks an empty slot, and the list stops at the first one.
             for (int i = 0; i < totalNum && highScore[i] != 0; i++)
             {
-                string strScore = string.Format("{0:0000}", highScore[i]);
-                scoreText[i].text = strScore;
+                scoreText[i].text = string.Format("{0:0000}", highScore[i]);
                 int seconds = timeUsage[i] % 60;
                 int minutes = timeUsage[i] / 60;
-                string strMinutes = string.Format("{0:00}:{1:00}", minutes, seconds);
-                timeText[i].text = strMinutes;
+                timeText[i].text = string.Format("{0:00}:{1:00}", minutes, seconds);
                 diffText[i].text = strDiff[difficulty[i]];
             }
         }
@@ -60,7 +58,6 @@ public class HighScore : MonoBehaviour
                     // Entries from slot i move down one place and the fifth is dropped.
                     for (int j = totalNum - 1; j > i; j--)
                     {
-                        // the record after shift back. 
                         highScore[j] = highScore[j - 1];
                         timeUsage[j] = timeUsage[j - 1];
                         difficulty[j] = difficulty[j - 1];
