@@ -18,8 +18,6 @@ public class Settings : MonoBehaviour
     // Start is called before the first frame update
     private void Start()
     {
-        initialSpeed.text = GameManager.InitialSpeed.Get().ToString();
-        speedIncrease.text = GameManager.SpeedIncrease.Get().ToString();
         initialSpeed.onEndEdit.AddListener(InputInitialSpeed);
         speedIncrease.onEndEdit.AddListener(InputSpeedIncrease);
         dropdown.value = nowDiff;
